@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class SessionTime : MonoBehaviour {
+	
+	private float time;
+	
+	void Update () {
+		
+	}
+}
