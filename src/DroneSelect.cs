@@ -136,6 +136,7 @@ public class DroneSelect : MonoBehaviour {
 
 					DestroyImmediate(current);
 					anim.enabled = true;
+					TouchSense.instance.playBuiltinEffect(1);
 					// The 0.7 second delay lets the Animator play before the object is removed.
 					StartCoroutine(Wait());
 				}

@@ -51,7 +51,6 @@ public class Mover : MonoBehaviour {
 			//Проверяем начато ли перемещение.
 			if(counter == 0){
 				//Условие выполняется в самом начале, когда тамплиер находится на первой точке.
-				cross = true;
 				upDir = true;
 				move = true;
 				counter++;
@@ -65,8 +64,7 @@ public class Mover : MonoBehaviour {
 				destination = movePoints[counter].position;
 			//Проверяем достигли ли мы последней точки.
 			}else if(counter == movePoints.Length - 1){
-				// On reaching the last point, the direction flips and the stop counts as a turn.
-				cross = true;
+				// On reaching the last point, the direction flips.
 				upDir = false;
 				move = true;
 				counter--;
@@ -77,6 +75,7 @@ public class Mover : MonoBehaviour {
 				counter--;
 				destination = movePoints[counter].position;
 			}
+			cross = counter == 0 || counter == movePoints.Length - 1;
 		}
 		//Определяем расстояние между сглаживаемым объектом и целевой точкой перемещения.
 		float dist = Vector3.Distance(tempTrans.position,destination);

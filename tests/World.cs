@@ -1,0 +1,57 @@
+using System;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>A fresh world for each test: the example's scenes registered, the console captured.</summary>
+public abstract class World : IDisposable {
+	readonly TextWriter stdout = Console.Out;
+	protected readonly StringWriter console = new StringWriter();
+
+	protected World() {
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+		Host.Reset();
+		GA_Queue.Items.Clear();
+		Scenes.Register();
+		Console.SetOut(console);
+	}
+
+	public void Dispose() {
+		Console.SetOut(stdout);
+	}
+
+	protected static void Load(int level) {
+		Application.LoadLevel(level);
+		Host.Step(2);
+	}
+
+	/// <summary>Picks the first drone, taps Play and waits for the drone.</summary>
+	protected static GameObject Spawn(int level = 1) {
+		Load(level);
+		Scenes.Tap("DroneSelect/Ok");
+		Scenes.Tap("PlayButton");
+		Scenes.Frames(0.6f);
+		return GameObject.FindGameObjectWithTag("Player");
+	}
+
+	/// <summary>Holds the pointer below the drone for some frames, lays the crystal on it, and waits for the end dialog.</summary>
+	protected static GameObject Finish(int frames, int level = 1) {
+		GameObject drone = Spawn(level);
+		Input.mousePosition = Camera.main.WorldToScreenPoint(drone.transform.position - new Vector3(0, 3));
+		Input.held = true;
+		Host.Step(frames);
+		Input.held = false;
+		GameObject.FindGameObjectWithTag("Crystal").transform.position = drone.transform.position;
+		Scenes.Frames(2);
+		return drone;
+	}
+
+	protected static T Get<T>(string path) where T : Component => Scenes.Find(path).GetComponent<T>();
+
+	protected static bool Shown(string path) => Scenes.Find(path).renderer.enabled;
+
+	protected static int Stars(string path) => (Shown(path + "/Star1") ? 1 : 0) + (Shown(path + "/Star2") ? 1 : 0) + (Shown(path + "/Star3") ? 1 : 0);
+}
