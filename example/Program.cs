@@ -55,6 +55,6 @@ public static class Program {
 		Console.WriteLine("Menu button: pause dialog at y " + Scenes.Find("SmallDialog").transform.localPosition.y.ToString("0.00") + ", time scale " + Time.timeScale);
 		Scenes.Tap("SmallDialog/Ok");
 		Host.Step(2);
-		Console.WriteLine("Ok: back in " + Application.loadedLevel + ", tiles " + Tiles());
+		Console.WriteLine("Ok: back in scene " + Application.loadedLevel + ", tiles " + Tiles());
 	}
 }

@@ -20,7 +20,6 @@ namespace UnityEngine {
 		public static implicit operator bool(Object o) => !ReferenceEquals(o, null) && o.alive;
 		public static bool operator ==(Object a, Object b) => !a || !b ? !a && !b : ReferenceEquals(a, b);
 		public static bool operator !=(Object a, Object b) => !(a == b);
-		public override string ToString() => name;
 
 		public static void Destroy(Object o) { Host.doomed.Add(o); }
 		public static void DestroyImmediate(Object o) { Host.Kill(o); }
@@ -249,7 +248,6 @@ namespace UnityEngine {
 	public class Animator : Behaviour {
 		Dictionary<string, bool> bools;
 		public void SetBool(string name, bool value) { (bools ??= new Dictionary<string, bool>())[name] = value; }
-		public bool GetBool(string name) => bools != null && bools.GetValueOrDefault(name);
 	}
 
 	public class Texture : Object {}
