@@ -2,16 +2,15 @@ using System;
 using System.Globalization;
 using System.Linq;
 using UnityEngine;
+using static Scenes;
 
 /// <summary>
 /// The start: registers the scenes, loads the menu and plays a level as a person would, printing what
 /// the screen shows at each step.
 /// </summary>
 public static class Program {
-	static bool Shown(string path) => Scenes.Find(path).renderer.enabled;
-
 	static string Tiles() => string.Join("  ", Enumerable.Range(1, 3).Select(i =>
-		i + ": " + (Shown(i + "/Lock") ? "locked" : new string('*', Enumerable.Range(1, 3).Count(s => Shown(i + "/Star" + s))).PadRight(3, '-'))));
+		i + ": " + (Shown(i + "/Lock") ? "locked" : new string('*', Stars(i.ToString())).PadRight(3, '-'))));
 
 	static string Text(string path) => Scenes.Find(path).GetComponent<TextMesh>().text;
 
@@ -47,7 +46,7 @@ public static class Program {
 		Console.WriteLine("Hold: crystal taken with the drone at " + drone.transform.position + "; " + Text("Timer"));
 		Scenes.Frames(2);
 		Console.WriteLine("End dialog: " + Text("EndLevelDialog/FinTime") + ", " + Text("EndLevelDialog/Best") + ", stars "
-			+ Enumerable.Range(1, 3).Count(s => Shown("EndLevelDialog/Star" + s)) + ", " + Text("EndLevelDialog/Points")
+			+ Stars("EndLevelDialog") + ", " + Text("EndLevelDialog/Points")
 			+ "; all points " + PlayerPrefs.GetInt("AllPoints"));
 
 		Scenes.Tap("Menu");

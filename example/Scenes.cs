@@ -290,6 +290,11 @@ public static class Scenes {
 		return g;
 	}
 
+	public static bool Shown(string path) => Find(path).renderer.enabled;
+
+	/// <summary>How many of the three stars under the object show.</summary>
+	public static int Stars(string path) => (Shown(path + "/Star1") ? 1 : 0) + (Shown(path + "/Star2") ? 1 : 0) + (Shown(path + "/Star3") ? 1 : 0);
+
 	/// <summary>Presses and releases the pointer on a button, through the interface camera.</summary>
 	public static void Tap(string path, string camera = "GUICam") {
 		Hold(GameObject.FindGameObjectWithTag(camera).camera.WorldToScreenPoint(Find(path).transform.position), 0);

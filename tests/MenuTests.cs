@@ -2,6 +2,7 @@ using System.Collections;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Scenes;
 
 public class MenuTests : World {
 	[Fact]

@@ -63,8 +63,4 @@ public abstract class World : IDisposable {
 	}
 
 	protected static T Get<T>(string path) where T : Component => Scenes.Find(path).GetComponent<T>();
-
-	protected static bool Shown(string path) => Scenes.Find(path).renderer.enabled;
-
-	protected static int Stars(string path) => (Shown(path + "/Star1") ? 1 : 0) + (Shown(path + "/Star2") ? 1 : 0) + (Shown(path + "/Star3") ? 1 : 0);
 }
