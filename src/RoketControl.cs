@@ -233,7 +233,7 @@ public class RoketControl : MonoBehaviour {
 			move = false;
 			roketParticle.particleSystem.enableEmission = false;
 			timer.color = Color.green;
-			float tTime = (float)time;
+			float tTime = (float)System.Math.Round(time,2);
 			float pTime = PlayerPrefs.GetFloat("BestTime"+levelIndex);
 			// GetFloat returns 0 for a missing key, so 0 means no best time is saved yet.
 			if (pTime > 0){
@@ -306,9 +306,9 @@ public class RoketControl : MonoBehaviour {
 			//Проверяем, разрешено ли играть со временем.
 			if(firstTap){
 				//Делаем честное время.
-				time += (decimal)System.Math.Round((double)Time.deltaTime,2);
+				time += (decimal)Time.deltaTime;
 				//Колстинг полученной информации в timer.text
-				timer.text = timerText+" " + time.ToString();
+				timer.text = timerText+" " + System.Math.Round(time,2).ToString();
 				//Включаем гравитацию.
 				rigidbody.useGravity = true;
 			}

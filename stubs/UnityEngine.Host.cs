@@ -9,7 +9,7 @@ using System.Reflection;
 
 namespace UnityEngine {
 	public static class Host {
-		public const float frameTime = 0.02f;
+		public static float frameTime = 0.02f;
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<Object> doomed = new List<Object>();
 		static readonly List<Routine> routines = new List<Routine>();
@@ -23,7 +23,7 @@ namespace UnityEngine {
 			public float at;
 		}
 
-		// Empties the world: objects, scenes, saved preferences, time, input and physics contacts.
+		// Empties the world: objects, scenes, saved preferences, time and frame length, input and physics contacts.
 		public static void Reset() {
 			foreach (GameObject g in objects.ToArray()) Kill(g);
 			doomed.Clear();
@@ -33,6 +33,7 @@ namespace UnityEngine {
 			Application.loadedLevel = 0;
 			PlayerPrefs.DeleteAll();
 			Time.time = Time.deltaTime = 0;
+			frameTime = 0.02f;
 			Time.timeScale = 1;
 			Input.held = Input.was = Input.down = false;
 			Input.mousePosition = Vector3.zero;

@@ -87,6 +87,7 @@ public class LevelTests : World {
 		RoketControl rc = drone.GetComponent<RoketControl>();
 		Input.mousePosition = Camera.main.WorldToScreenPoint(drone.transform.position + new Vector3(2, 0));
 		Input.held = true;
+		Host.frameTime = 1 / 60f;
 		Host.Step();
 		Assert.Equal("Time: 0.02", Get<TextMesh>("Timer").text);
 		Host.Step(4);
@@ -99,6 +100,8 @@ public class LevelTests : World {
 		Host.Step();
 		Assert.True(rc.engineSound.mute);
 		Assert.False(rc.roketParticle.particleSystem.enableEmission);
+		Host.Step(54);
+		Assert.Equal("Time: 1.00", Get<TextMesh>("Timer").text);
 	}
 
 	[Fact]
