@@ -295,16 +295,11 @@ public static class Scenes {
 	/// <summary>How many of the three stars under the object show.</summary>
 	public static int Stars(string path) => (Shown(path + "/Star1") ? 1 : 0) + (Shown(path + "/Star2") ? 1 : 0) + (Shown(path + "/Star3") ? 1 : 0);
 
-	/// <summary>Presses and releases the pointer on a button, through the interface camera.</summary>
-	public static void Tap(string path, string camera = "GUICam") {
-		Hold(GameObject.FindGameObjectWithTag(camera).camera.WorldToScreenPoint(Find(path).transform.position), 0);
-	}
-
-	/// <summary>Holds the pointer at a screen point for some seconds (one frame at least), then lets go.</summary>
-	public static void Hold(Vector3 screen, float seconds) {
-		Input.mousePosition = screen;
+	/// <summary>Presses the pointer on a button for one frame, through the interface camera, then lets go.</summary>
+	public static void Tap(string path) {
+		Input.mousePosition = GameObject.FindGameObjectWithTag("GUICam").camera.WorldToScreenPoint(Find(path).transform.position);
 		Input.held = true;
-		Host.Step(Math.Max(1, (int)Math.Round(seconds / Host.frameTime)));
+		Host.Step();
 		Input.held = false;
 		Host.Step();
 	}
