@@ -17,24 +17,22 @@ public class LevelMasterStar : MonoBehaviour {
 	private void Start () {
 		if (Application.loadedLevel == 0){
 			int openLevel = PlayerPrefs.GetInt("OpenedLevels");
-			string nameGO = gameObject.name;
-			
-			int onter = 0;
+			int levelNumber;
 			
 			// The object name must be the level number; a failed parse leaves 0, and that tile
 			// counts as open.
-			int.TryParse(nameGO, out onter);
+			int.TryParse(gameObject.name, out levelNumber);
 			
 			// Tiles up to OpenedLevels are open and clickable; later ones show the lock and get no
 			// clicks.
-			if (onter <= openLevel){
+			if (levelNumber <= openLevel){
 				number.renderer.enabled = true;
 				lockGO.renderer.enabled = false;
 				
 				collider.enabled = true;
 				
 				
-				starIndex = PlayerPrefs.GetInt("StarIndex"+onter.ToString());
+				starIndex = PlayerPrefs.GetInt("StarIndex"+levelNumber.ToString());
 				
 				// Only values 1 to 3 light stars; anything larger shows none.
 				if (starIndex > 0){
