@@ -30,7 +30,7 @@ public class ColorPicker : MonoBehaviour {
 		Physics.Raycast (dopPoint2.position, Vector3.forward, out dop2Hit,1f);
 		// All three UVs are scaled by the texture under the main point, so the three rays must hit
 		// that same textured collider.
-		Texture2D bkMap = ((Texture2D)mainHit.collider.renderer.material.mainTexture);
+		Texture2D bkMap = (Texture2D)mainHit.collider.renderer.material.mainTexture;
 		Vector2 mainPos = mainHit.textureCoord;
 		Vector2 dop1Pos = dop1Hit.textureCoord;
 		Vector2 dop2Pos = dop2Hit.textureCoord;

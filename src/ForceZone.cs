@@ -31,10 +31,9 @@ public class ForceZone : MonoBehaviour {
 	}
 
 	private void Start () {
-		ParticleSystem ps = particleSystem;
 		// Emission scales with trigger area; e.g. a 10 by 4 box multiplies the rate by 10 * 4 *
 		// 0.025 = 1.
-		ps.emissionRate *= (collider.bounds.size.x *
+		particleSystem.emissionRate *= (collider.bounds.size.x *
 			collider.bounds.size.y * 0.025f);
 	}
 

@@ -269,8 +269,7 @@ public class RoketControl : MonoBehaviour {
 			if(aPoints > bPoints){
 				points.text = points.text + " +"+ (aPoints - bPoints).ToString();
 				PlayerPrefs.SetInt("Points"+levelIndex,aPoints);
-				int allPoints = 0;
-				allPoints = PlayerPrefs.GetInt("AllPoints");
+				int allPoints = PlayerPrefs.GetInt("AllPoints");
 				PlayerPrefs.SetInt("AllPoints",allPoints + (aPoints - bPoints));
 			}else{
 				points.text = points.text+" +0";
